@@ -1,0 +1,12 @@
+namespace Shared.Public
+{
+    public enum ClientType
+    {
+        ExpertAdvisor,
+        Webtrader,
+        MobileWebtrader,
+        AndroidWebtrader,
+        IosWebtrader,
+        HApp,
+    }
+}

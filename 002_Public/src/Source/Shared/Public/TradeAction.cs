@@ -1,0 +1,12 @@
+namespace Shared.Public
+{
+    public enum TradeAction
+    {
+        Up,
+        Down,
+        Odd,
+        Even,
+        Big,
+        Small,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Shared.Public
+{
+    public enum TradeActionType
+    {
+        UpDown,
+        OddEven,
+        BigSmall,
+    }
+}

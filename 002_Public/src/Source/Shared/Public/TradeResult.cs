@@ -1,0 +1,9 @@
+namespace Shared.Public
+{
+    public enum TradeResult
+    {
+        Win,
+        Draw,
+        Loss,
+    }
+}
