@@ -1,0 +1,15 @@
+// Stand-in for the MahApps.Metro NuGet package, written from the callers in this project.
+using System.Windows;
+
+namespace MahApps.Metro.Controls
+{
+    public class MetroWindow : Window
+    {
+        public MetroWindow()
+        {
+            // The accent set by ThemeManager.ChangeAppStyle shows as the window border.
+            BorderThickness = new Thickness(1);
+            SetResourceReference(BorderBrushProperty, ThemeManager.AccentBrushKey);
+        }
+    }
+}
