@@ -8,5 +8,7 @@ namespace Shared.Public
         Even,
         Big,
         Small,
+        Ask,
+        Bid,
     }
 }
