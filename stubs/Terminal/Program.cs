@@ -1,5 +1,7 @@
-// Stand-in for the MetaTrader 4 terminal (terminal.exe, product MetaTrader 4.x) with the plug-in's expert advisor.
+// Stand-in for the MetaTrader 4 terminal (terminal.exe, product MetaTrader 4.x) with the plug-in's expert advisor,
+// and for the BO server: serves both APIs on a loopback prefix from a JSON data file (see TerminalServer).
 using System;
+using System.IO;
 
 namespace Terminal
 {
@@ -7,7 +9,17 @@ namespace Terminal
     {
         private static int Main(string[] args)
         {
-            Console.WriteLine("MetaTrader 4 terminal stand-in");
+            if (args.Length == 0)
+            {
+                Console.Error.WriteLine("Usage: mono terminal.exe <loopback prefix, e.g. http://127.0.0.1:8765/> [data file]");
+                return 1;
+            }
+            var dataFile = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "terminal.json");
+            var server = new TerminalServer(args[0], dataFile);
+            server.Start();
+            Console.WriteLine($"MetaTrader 4 terminal stand-in on {args[0]} ({dataFile}); Enter stops it");
+            Console.ReadLine();
+            server.Stop();
             return 0;
         }
     }

@@ -1,0 +1,11 @@
+using TradePlugin.Proxy.Data;
+
+namespace Client.Core
+{
+    public class ClientConfiguration
+    {
+        public BoSymbolConfiguration[] BoSymbols { get; set; }
+
+        public AmountInfo[] FxSymbols { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace Client.Core
+{
+    public class ClientTranslationConfiguration
+    {
+        // Symbol name -> display name.
+        public Dictionary<string, string> Symbols { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Client.Core.Communication
+{
+    public interface IApiStatusCheckUrlBuilder
+    {
+        string Build();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Client.GUI.Base.Data
+{
+    public enum TopmostType
+    {
+        Never,
+        WhenForeground,
+        Always,
+    }
+}

@@ -1,0 +1,10 @@
+namespace TradePlugin.Proxy.Communication
+{
+    public class ProxyServiceFactory
+    {
+        public ProxyService CreateService(string url)
+        {
+            return new ProxyService(url);
+        }
+    }
+}

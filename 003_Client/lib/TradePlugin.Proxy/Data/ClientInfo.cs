@@ -1,0 +1,7 @@
+namespace TradePlugin.Proxy.Data
+{
+    public class ClientInfo
+    {
+        public AccountInfo AccountInfo { get; set; }
+    }
+}

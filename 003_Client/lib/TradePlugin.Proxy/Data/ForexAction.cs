@@ -1,0 +1,8 @@
+namespace TradePlugin.Proxy.Data
+{
+    public enum ForexAction
+    {
+        Bid,
+        Ask,
+    }
+}

@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Shared.Public;
+using Terminal;
+using TradePlugin.Proxy.Communication;
+using TradePlugin.Proxy.Data;
+using Xunit;
+
+namespace TradePlugin.Tests
+{
+    public class ProxyTests : IDisposable
+    {
+        private readonly string _dataFile = Path.GetTempFileName();
+        private readonly string _url;
+        private TerminalServer _terminal;
+
+        public ProxyTests()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            _url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
+            listener.Stop();
+        }
+
+        private ProxyClient Start(string account = "", decimal step = 0)
+        {
+            File.WriteAllText(_dataFile, "{\"account\": {\"login\": 7, \"server\": \"Demo-Server1\", \"balance\": 1000" + account +
+                "}, \"symbols\": [{\"name\": \"EURUSD\", \"digits\": 5, \"price\": 1.1, \"marginRequired\": 1000, \"step\": " + step + "}]}");
+            _terminal = new TerminalServer(_url, _dataFile);
+            _terminal.Start();
+            return new ProxyClient(new ProxyServiceFactory().CreateService(_url.TrimEnd('/')));
+        }
+
+        private static void WaitFor(Func<bool> condition)
+        {
+            var end = DateTime.Now.AddSeconds(10);
+            while (!condition() && DateTime.Now < end)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.True(condition());
+        }
+
+        private static BoRequest Request(decimal amount = 100, int interval = 60, int slippage = 1000) =>
+            BoRequest.Create(TradeAction.Up, amount, "EURUSD", interval, 80, slippage, true);
+
+        [Fact]
+        public void ClientInfoIsReadFromTheTerminal()
+        {
+            Start();
+
+            var info = new ProxyServiceFactory().CreateService(_url).GetClientInfo();
+
+            Assert.Equal(7, info.AccountInfo.Login);
+            Assert.Equal("Demo-Server1", info.AccountInfo.Server);
+        }
+
+        [Fact]
+        public void BoRequestOpensAnOrderWithItsComment()
+        {
+            var client = Start();
+            double balance = 0;
+            client.BalanceUpdated += b => balance = b;
+            var request = Request();
+
+            var callback = client.SendRequest(request);
+
+            Assert.False(callback.IsError);
+            Assert.Equal(request.Guid, callback.Guid);
+            WaitFor(() => client.Orders.Any(o => o.Ticket == callback.Ticket) && balance == 900);
+            var comment = TradeComment.Parse(client.Orders.Single().Comment);
+            Assert.Equal(TradeAction.Up, comment.Action);
+            Assert.Equal(80, comment.Payout);
+            Assert.True(comment.IsAutomatic);
+        }
+
+        [Fact]
+        public void OrderClosesAtExpirationWithItsResult()
+        {
+            var client = Start(step: 0.00001m);
+
+            client.SendRequest(Request(interval: 1));
+
+            WaitFor(() => client.Orders.Any(o => o.CloseTime != null));
+            var order = client.Orders.Single();
+            Assert.Equal(TradeResult.Win, TradeAction.Up.GetResult((double)order.OpenPrice, (double)order.ClosePrice, 5));
+            Assert.Equal(80, order.Profit);
+            WaitFor(() => client.Balance == 1080);
+        }
+
+        [Fact]
+        public void FxRequestOpensAPositionHoldingItsMargin()
+        {
+            var client = Start();
+
+            var callback = client.SendRequest(FxRequest.Create(TradeAction.Ask, 0.5m, "EURUSD", 1.1m, 0, 0));
+
+            Assert.False(callback.IsError);
+            WaitFor(() => client.FreeMargin == 500 && client.Orders.Any(o => o.Ticket == callback.Ticket));
+        }
+
+        [Theory]
+        [InlineData("", 0.001, 100, 0, RetCodes.PriceChanged)]
+        [InlineData("", 0, 1001, 1000, RetCodes.NotEnoughMoney)]
+        [InlineData(", \"tradeDisabled\": true", 0, 100, 1000, RetCodes.TradeNotAllowed)]
+        public void TerminalRefusesWhatItCanCheck(string account, double step, int amount, int slippage, RetCodes error)
+        {
+            var client = Start(account, (decimal)step);
+            var request = Request(amount, slippage: slippage);
+            WaitFor(() => step == 0 || client.Quotes[0].Bid != 1.1m);
+
+            Assert.Equal(error, client.SendRequest(request).Error);
+        }
+
+        [Fact]
+        public void StoppedTerminalAnswersConnectionError()
+        {
+            var client = Start();
+            _terminal.Stop();
+            _terminal = null;
+
+            Assert.Equal(RetCodes.ConnectionError, client.SendRequest(Request()).Error);
+        }
+
+        public void Dispose()
+        {
+            _terminal?.Stop();
+            File.Delete(_dataFile);
+        }
+    }
+}
