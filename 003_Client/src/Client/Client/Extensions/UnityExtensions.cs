@@ -12,12 +12,14 @@ using Client.GUI.Base.Models;
 using Client.GUI.Base.Storages;
 using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Injection;
+using Unity.Lifetime;
 using TradePlugin.Client.ViewModels;
 using TradePlugin.Client.Views;
 using TradePlugin.Proxy.Communication;
 using TradePlugin.Proxy.Data;
-using TradePlugin.Shared.Public;
+using Shared.Public;
 using AccountInfo = TradePlugin.Proxy.Data.AccountInfo;
 
 namespace TradePlugin.Client.Extensions
@@ -27,7 +29,7 @@ namespace TradePlugin.Client.Extensions
         public static IUnityContainer CreateContainer(string url)
         {
             var container = new UnityContainer();
-            Func<LifetimeManager> lifeTime = () => new ContainerControlledLifetimeManager();
+            Func<ITypeLifetimeManager> lifeTime = () => new ContainerControlledLifetimeManager();
 
             container.RegisterType<IProxyClient, ProxyClient>(lifeTime());
             container.RegisterType<IProxyClientExt, ProxyClient>(lifeTime());
@@ -56,6 +58,7 @@ namespace TradePlugin.Client.Extensions
             container.RegisterType<UrlConfigProvider>(lifeTime(), new InjectionConstructor(Properties.Resources.Urls));
             container.RegisterType<IBoConfigurationStorage, BoConfigurationStorage>(lifeTime());
             container.RegisterType<ISymbolsTranslationStorage, SymbolsTranslationStorage>(lifeTime());
+            container.RegisterType<IFxConfigurationStorage, FxConfigurationStorage>(lifeTime());
             container.RegisterType<ISymbolSpy, SymbolSpy>(lifeTime());
             container.RegisterType<OrdersModel>(lifeTime());
             container.RegisterType<QuotesModel>(lifeTime());
@@ -64,9 +67,10 @@ namespace TradePlugin.Client.Extensions
             container.RegisterType<ISettingsModel, SettingsModel>(lifeTime());
             container.RegisterType<ISettingsViewModel, SettingsViewModel>();
             container.RegisterType<IProgressViewModel, ProgressViewModel>(lifeTime());
+            container.RegisterType<MainWindowViewModel>(lifeTime());
             container.RegisterType<IMainWindowViewModel, MainWindowViewModel>(lifeTime());
             container.RegisterType<IActionViewModel, ActionViewModel>();
-            container.RegisterType<AutoTradeViewModelBase>(lifeTime());
+            container.RegisterType<AutoTradeViewModelBase, AutoTradeViewModel>(lifeTime());
             container.RegisterType<IAutoTradeModelBase, AutoTradeModelBase>(lifeTime());
             container.RegisterType<IDialogCoordinator, DialogCoordinator>(lifeTime());
             container.RegisterType<IUpdateService, UpdateService>(lifeTime());

@@ -7,7 +7,7 @@ using Client.GUI.Base.Communication;
 using Client.GUI.Base.Extensions;
 using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Expression.Interactivity.Core;
-using Microsoft.Practices.Unity;
+using Unity;
 using TradePlugin.Client.Prism;
 using TradePlugin.Client.Views;
 

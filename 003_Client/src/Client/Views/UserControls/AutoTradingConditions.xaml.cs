@@ -1,8 +1,10 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
+using Client.GUI.Base.Data;
 using TradePlugin.Client.ViewModels;
 using TradePlugin.Proxy.Data;
-using TradePlugin.Shared.Public;
+using Shared.Public;
 using UserControl = System.Windows.Controls.UserControl;
 
 namespace TradePlugin.Client.Views.UserControls
@@ -44,6 +46,7 @@ namespace TradePlugin.Client.Views.UserControls
 		public AutoTradingConditions()
 		{
 			InitializeComponent();
+			TypeControl.ItemsSource = Enum.GetValues(typeof(AutoSelectionEnum));
 		}
 	}
 }

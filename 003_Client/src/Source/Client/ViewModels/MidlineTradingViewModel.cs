@@ -7,6 +7,7 @@ using Client.GUI.Base.Models;
 using Client.GUI.Base.Storages;
 using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.Events;
 using NLog;
 using Shared.Public;
 using TradePlugin.Client.Prism;
@@ -81,10 +82,10 @@ namespace TradePlugin.Client.ViewModels
             get { return _selectedAmount; }
             set
             {
+                SetProperty(ref _selectedAmount, value);
                 ProfitTarget = TakeProfit*value;
                 LargestLoss = StopLoss*value;
                 CurrentLots = CalculateCurrentLots(CurrentQuote.MarginRequired);
-                SetProperty(ref _selectedAmount, value);
             }
         }
 
@@ -200,7 +201,8 @@ namespace TradePlugin.Client.ViewModels
         }
 
         public MidlineTradingViewModel(ISymbolSpy symbolSpy, IFxConfigurationStorage fxConfigurationStorage,
-            IProgressViewModel progressViewModel, NewOrderModel newOrderModel, ForexTradeModel forexModel)
+            IProgressViewModel progressViewModel, NewOrderModel newOrderModel, ForexTradeModel forexModel,
+            IEventAggregator eventAggregator)
         {
             Logger = LogManager.GetLogger(GetType().Name);
             _symbolSpy = symbolSpy;
@@ -209,6 +211,7 @@ namespace TradePlugin.Client.ViewModels
             _newOrderModel = newOrderModel;
             _forexModel = forexModel;
             _newOrderModel.FxCallback += _newOrderModel_FxCallback;
+            eventAggregator.GetEvent<CompositePresentationEvent<FxRequest>>().Subscribe(DoRequest);
             _symbolSpy.SymbolSelected += SymbolSpyOnSymbolSelected;
             _fxConfigurationStorage.ConfigurationUpdated += UpdateFxConfiguration;
             _forexModel.QuotesUpdated += _forexModel_QuotesUpdated;
@@ -223,6 +226,7 @@ namespace TradePlugin.Client.ViewModels
 
         private void _newOrderModel_FxCallback(FxRequest request, BoRequestCallback callback)
         {
+            _progressViewModel.Callback(request, callback);
             var requestString = request?.ToStringLocalized();
             if (callback.IsError)
             {

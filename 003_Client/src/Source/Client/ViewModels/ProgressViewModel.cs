@@ -10,8 +10,7 @@ using Client.GUI.Base.Models;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.Unity;
-using Microsoft.Practices.Unity.Utility;
+using Unity;
 using NLog;
 using Shared.Public;
 using TradePlugin.Client.Properties;
@@ -31,7 +30,7 @@ namespace TradePlugin.Client.ViewModels
 
         private readonly CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
         private readonly Task _isCancelledChecker;
-        private Pair<Guid, ProgressDialogController> _dialogController;
+        private Tuple<Guid, ProgressDialogController> _dialogController;
 
         private static readonly MetroDialogSettings ConfirmDialogSettings = new MetroDialogSettings
         {
@@ -69,10 +68,10 @@ namespace TradePlugin.Client.ViewModels
             var requestString = request?.ToStringLocalized();
 
             var dialogController = _dialogController;
-            if (dialogController != null && dialogController.First == callback.Guid)
+            if (dialogController != null && dialogController.Item1 == callback.Guid)
             {
                 _dialogController = null;
-                dialogController.Second.CloseAsync().Wait();
+                dialogController.Item2.CloseAsync().Wait();
 
                 if (!callback.IsError)
                 {
@@ -115,10 +114,10 @@ namespace TradePlugin.Client.ViewModels
         {
             var requestString = request?.ToStringLocalized();
             var dialogController = _dialogController;
-            if (dialogController != null && dialogController.First == callback.Guid)
+            if (dialogController != null && dialogController.Item1 == callback.Guid)
             {
                 _dialogController = null;
-                dialogController.Second.CloseAsync().Wait();
+                dialogController.Item2.CloseAsync().Wait();
 
                 if (!callback.IsError)
                 {
@@ -227,7 +226,7 @@ namespace TradePlugin.Client.ViewModels
                 DialogManager.ShowProgressAsync(MainWindow, Translations.InProgress, requestLocalizedString, true,
                     ProgressDialogSettings)
                     .ContinueWith(
-                        t => _dialogController = new Pair<Guid, ProgressDialogController>(requestGuid, t.Result))
+                        t => _dialogController = new Tuple<Guid, ProgressDialogController>(requestGuid, t.Result))
                 ;
             MainWindow.Dispatcher.BeginInvoke(progressDialog);
         }
@@ -246,7 +245,7 @@ namespace TradePlugin.Client.ViewModels
                     var result = _dialogController;
                     if (result == null) continue;
 
-                    var controller = result.Second;
+                    var controller = result.Item2;
                     if (!controller.IsCanceled) continue;
 
                     _dialogController = null;

@@ -11,12 +11,12 @@ using Client.GUI.Base.Extensions;
 using MahApps.Metro;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
-using Microsoft.Practices.Unity;
+using Unity;
 using NLog;
 using TradePlugin.Client.Properties;
 using TradePlugin.Client.ViewModels;
 using TradePlugin.Client.Views.UserControls;
-using TradePlugin.Shared.Public;
+using Shared.Public;
 
 namespace TradePlugin.Client.Views
 {
@@ -61,6 +61,7 @@ namespace TradePlugin.Client.Views
 
 			AddTabItem(Translations.Manual, manual);
 			AddTabItem(Translations.AutoTabName, auto);
+			AddTabItem(Translations.FXCOLT, new MidlineTradingControl { DataContext = App.Container.Resolve<MidlineTradingViewModel>() });
 
 			tabDynamic.DataContext = _tabItems;
 			tabDynamic.SelectedIndex = 0;
@@ -114,6 +115,7 @@ namespace TradePlugin.Client.Views
 			MinWidth = Width;
 
 			UpdateMaxHeight();
+			(_viewModel as MainWindowViewModel)?.WindowLoading.Execute(null);
 
 			var configurationClient = App.Container.Resolve<IConfigurationClient<ClientConfiguration>>();
 			if (configurationClient.ClientConfiguration == null)

@@ -7,10 +7,9 @@ using Client.GUI.Base.Hooking;
 using Client.GUI.Base.Models;
 using Client.GUI.Base.Storages;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using Shared.Public;
 using TradePlugin.Client.Views;
-using TradePlugin.Proxy;
 using TradePlugin.Proxy.Data;
 
 namespace TradePlugin.Client.ViewModels

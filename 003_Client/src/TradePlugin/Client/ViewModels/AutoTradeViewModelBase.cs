@@ -3,11 +3,10 @@ using MahApps.Metro.Controls.Dialogs;
 
 using Client.GUI.Base.Data;
 using Client.GUI.Base.Models;
-using Client.GUI.Base.Prism;
 using Client.GUI.Base.Storages;
 using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using TradePlugin.Proxy.Data;
 using Client.GUI.Base.Extensions;
 using System.Windows;

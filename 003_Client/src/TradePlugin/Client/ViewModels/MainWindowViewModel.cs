@@ -8,7 +8,7 @@ using Client.GUI.Base.Models;
 using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Expression.Interactivity.Core;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using TradePlugin.Client.Views;
 using TradePlugin.Proxy.Data;
 

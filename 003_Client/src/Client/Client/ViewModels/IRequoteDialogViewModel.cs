@@ -1,0 +1,9 @@
+using System;
+
+namespace TradePlugin.Client.ViewModels
+{
+    public interface IRequoteDialogViewModel
+    {
+        event EventHandler RequestClose;
+    }
+}

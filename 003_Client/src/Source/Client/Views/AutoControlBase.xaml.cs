@@ -1,0 +1,10 @@
+namespace TradePlugin.Client.Views
+{
+	public partial class AutoControlBase
+	{
+		public AutoControlBase()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace TradePlugin.Client.Views
+{
+	public partial class MidlineTradingControl
+	{
+		public MidlineTradingControl()
+		{
+			InitializeComponent();
+		}
+	}
+}
