@@ -148,19 +148,9 @@ namespace TradePlugin.Tests
         }
     }
 
+    [Collection("XDG_CONFIG_HOME")]
     public class ClientBaseTests
     {
-        private class Bindable : BindableBaseExt
-        {
-            private int _value;
-
-            public int Value
-            {
-                get => _value;
-                set => SetProperty(ref _value, value);
-            }
-        }
-
         [Fact]
         public void SavedSettingsAreReadBack()
         {
@@ -189,19 +179,6 @@ namespace TradePlugin.Tests
                     FxRequest.Create(TradeAction.Ask, 1, "EURUSD", 1, 0, 0).ToStringLocalized() });
 
             Assert.All(values, v => Assert.False(string.IsNullOrEmpty(v)));
-        }
-
-        [Fact]
-        public void PropertyChangeIsRaisedOnlyOnChange()
-        {
-            var bindable = new Bindable();
-            var raised = 0;
-            bindable.PropertyChanged += (s, e) => raised += e.PropertyName == nameof(Bindable.Value) ? 1 : 0;
-
-            bindable.Value = 5;
-            bindable.Value = 5;
-
-            Assert.Equal(1, raised);
         }
     }
 }

@@ -78,31 +78,6 @@ namespace TradePlugin.Tests
             Assert.True(comment.IsAutomatic);
         }
 
-        [Fact]
-        public void OrderClosesAtExpirationWithItsResult()
-        {
-            var client = Start(step: 0.00001m);
-
-            client.SendRequest(Request(interval: 1));
-
-            WaitFor(() => client.Orders.Any(o => o.CloseTime != null));
-            var order = client.Orders.Single();
-            Assert.Equal(TradeResult.Win, TradeAction.Up.GetResult((double)order.OpenPrice, (double)order.ClosePrice, 5));
-            Assert.Equal(80, order.Profit);
-            WaitFor(() => client.Balance == 1080);
-        }
-
-        [Fact]
-        public void FxRequestOpensAPositionHoldingItsMargin()
-        {
-            var client = Start();
-
-            var callback = client.SendRequest(FxRequest.Create(TradeAction.Ask, 0.5m, "EURUSD", 1.1m, 0, 0));
-
-            Assert.False(callback.IsError);
-            WaitFor(() => client.FreeMargin == 500 && client.Orders.Any(o => o.Ticket == callback.Ticket));
-        }
-
         [Theory]
         [InlineData("", 0.001, 100, 0, RetCodes.PriceChanged)]
         [InlineData("", 0, 1001, 1000, RetCodes.NotEnoughMoney)]

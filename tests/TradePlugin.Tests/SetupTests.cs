@@ -5,6 +5,7 @@ using Xunit;
 
 namespace TradePlugin.Tests
 {
+    [Collection("XDG_CONFIG_HOME")]
     public class SetupTests : IDisposable
     {
         private readonly string _root = Path.Combine(Path.GetTempPath(), "setup-" + Guid.NewGuid().ToString("N"));
