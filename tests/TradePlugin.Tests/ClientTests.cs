@@ -135,6 +135,7 @@ namespace TradePlugin.Tests
             Assert.NotNull(container.Resolve<NewOrderViewModel>());
             Assert.NotNull(container.Resolve<OrdersViewModel>());
             Assert.NotNull(container.Resolve<MidlineTradingViewModel>());
+            Assert.Same(container.Resolve<IProxyClient>(), container.Resolve<IProxyClientExt>());
         }
 
         [Fact]

@@ -134,17 +134,20 @@ namespace TradePlugin.Tests
         }
 
         [Fact]
-        public void AutoTradingStopsOnErrorWithMessage()
+        public void AutoTradingAnswersTheStartedTradeAndStopsOnALaterErrorWithMessage()
         {
             var auto = new AutoTradeModelBase(_proxy);
+            BoRequestCallback started = null;
             MessageEventArgs message = null;
+            auto.BoCallback += (r, c) => started = c;
             auto.MessageRequest += (s, e) => message = e;
 
-            auto.Start(Request(TradeAction.Up, 100, "XAUUSD"), 0, 0);
+            auto.Start(Request(TradeAction.Down, 6000), 0, 0);
 
             WaitFor(() => message != null);
+            Assert.False(started.IsError);
             Assert.False(auto.IsRunning);
-            Assert.Contains(RetCodes.InvalidData.ToStringLocalized(), message.Message);
+            Assert.Contains(RetCodes.NotEnoughMoney.ToStringLocalized(), message.Message);
         }
     }
 

@@ -44,6 +44,8 @@ namespace Client.GUI.Base.Models
 
         public event EventHandler<MessageEventArgs> MessageRequest = (s, e) => { };
 
+        public event Action<BoRequest, BoRequestCallback> BoCallback = (r, c) => { };
+
         public void Start(BoRequest request, double stopLoss, double takeProfit)
         {
             lock (_lock)
@@ -56,7 +58,7 @@ namespace Client.GUI.Base.Models
                 _tradesClosed = 0;
             }
             Logger.Info("Auto trading started: {0}, stop loss {1}, take profit {2}", request, stopLoss, takeProfit);
-            Send(request);
+            Send(request, true);
         }
 
         public void Stop()
@@ -83,7 +85,8 @@ namespace Client.GUI.Base.Models
             return lastAction;
         }
 
-        private void Send(BoRequest request)
+        // The answer to the started request goes to BoCallback; a later failure is a message.
+        private void Send(BoRequest request, bool started = false)
         {
             _request = request;
             _ticket = 0;
@@ -91,12 +94,15 @@ namespace Client.GUI.Base.Models
             Task.Run(() =>
             {
                 var callback = _proxyClient.SendRequest(request);
+                if (started)
+                    BoCallback(request, callback);
                 if (callback.IsError)
                 {
                     Logger.Warn("Auto trade {0} failed: {1} {2}", request, callback.Error, callback.ErrorDescription);
                     Stop();
-                    MessageRequest(this, new MessageEventArgs(Texts.AutoTradingStopped,
-                        request.ToStringLocalized() + Environment.NewLine + callback.Error.ToStringLocalized()));
+                    if (!started)
+                        MessageRequest(this, new MessageEventArgs(Texts.AutoTradingStopped,
+                            request.ToStringLocalized() + Environment.NewLine + callback.Error.ToStringLocalized()));
                     return;
                 }
                 _ticket = callback.Ticket;

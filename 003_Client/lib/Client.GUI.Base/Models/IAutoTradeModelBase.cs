@@ -22,6 +22,9 @@ namespace Client.GUI.Base.Models
 
         event Action StatusChanged;
 
+        // The terminal's answer to the request that Start was given.
+        event Action<BoRequest, BoRequestCallback> BoCallback;
+
         event EventHandler<MessageEventArgs> MessageRequest;
     }
 }

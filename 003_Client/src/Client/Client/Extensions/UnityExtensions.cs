@@ -31,6 +31,7 @@ namespace TradePlugin.Client.Extensions
             var container = new UnityContainer();
             Func<ITypeLifetimeManager> lifeTime = () => new ContainerControlledLifetimeManager();
 
+            container.RegisterType<ProxyClient>(lifeTime());
             container.RegisterType<IProxyClient, ProxyClient>(lifeTime());
             container.RegisterType<IProxyClientExt, ProxyClient>(lifeTime());
             container.RegisterType<ProxyServiceFactory>(lifeTime());

@@ -227,21 +227,6 @@ namespace TradePlugin.Client.ViewModels
         private void _newOrderModel_FxCallback(FxRequest request, BoRequestCallback callback)
         {
             _progressViewModel.Callback(request, callback);
-            var requestString = request?.ToStringLocalized();
-            if (callback.IsError)
-            {
-                var sb = new System.Text.StringBuilder();
-                sb.AppendLine(requestString);
-                sb.AppendLine(callback.Error.ToStringLocalized());
-                switch (callback.Error)
-                {
-                    case RetCodes.TradeNotAllowed:
-                        sb.AppendLine(TranslationsRetCodes.TradeNotAllowedDescription1);
-                        sb.AppendLine(TranslationsRetCodes.TradeNotAllowedDescription2);
-                        break;
-                }
-                Translations.UnableOpen.ShowMessageAsync(sb.ToString(), ConfirmDialogSettings);
-            }
             IsProcessing = false;
         }
 

@@ -16,6 +16,7 @@ namespace TradePlugin.Client.ViewModels
             Base.IsAuto = true;
             StopCommand = new DelegateCommand(_tradeModel.Stop);
             _tradeModel.StatusChanged += StatusChanged;
+            _tradeModel.BoCallback += Base.Callback;
             _tradeModel.MessageRequest += TradeModelMessageRequest;
             Base.RequestSubmitted += OnSubmit;
         }
