@@ -1,3 +1,4 @@
+// Stand-in for the MetaTrader 4 terminal and the BO server: the data file the terminal stand-in serves from.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+// Stand-in for the MetaTrader 4 terminal with the plug-in's expert advisor, and for the BO server.
 using System;
 using System.Collections.Generic;
 using System.IO;

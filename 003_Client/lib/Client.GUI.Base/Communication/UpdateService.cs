@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using Client.Core;
+using Client.GUI.Base.Properties;
 using Shared.Public;
 using Unity;
 
@@ -42,7 +43,7 @@ namespace Client.GUI.Base.Communication
         public bool CheckForUpdate()
         {
             if (_updateClient == null)
-                throw new UpdateNotAvailableException("Updates are not available for this server.");
+                throw new UpdateNotAvailableException(Texts.UpdatesNotAvailable);
             return UpdateAvailable;
         }
     }

@@ -17,6 +17,8 @@ namespace Client.GUI.Base.Properties
 
         public static string AutoTradingStopped => Manager.GetString(nameof(AutoTradingStopped));
 
+        public static string UpdatesNotAvailable => Manager.GetString(nameof(UpdatesNotAvailable));
+
         public static string Get(Enum value)
         {
             return Manager.GetString(value.GetType().Name + "_" + value);
