@@ -141,7 +141,8 @@ namespace TradePlugin.Tests
         [Fact]
         public void AutoTabTradesAutomaticallyUntilStopped()
         {
-            var auto = Assert.IsType<AutoTradeViewModel>(CreateContainer().Resolve<AutoTradeViewModelBase>());
+            var container = CreateContainer();
+            var auto = Assert.IsType<AutoTradeViewModel>(container.Resolve<AutoTradeViewModelBase>());
             var action = (ActionViewModel)auto.Base;
 
             action.SelectedSymbol = action.Symbols.Single();
@@ -152,6 +153,7 @@ namespace TradePlugin.Tests
 
             Assert.True(SpinWait.SpinUntil(() => auto.RequestDescription?.Contains("#") == true, 5000));
             Assert.True(auto.IsRunning && !action.CanChangeSymbol);
+            Assert.False(((Progress)container.Resolve<IProgressViewModel>()).Answer.IsError);
             auto.StopCommand.Execute(null);
             Assert.False(auto.IsRunning);
             Assert.Null(auto.RequestDescription);
@@ -205,7 +207,9 @@ namespace TradePlugin.Tests
 
             public void ShowProgress(Guid requestGuid, string requestLocalizedString) { }
 
-            public void Callback(BoRequest request, BoRequestCallback callback) { }
+            public BoRequestCallback Answer;
+
+            public void Callback(BoRequest request, BoRequestCallback callback) => Answer = callback;
 
             public void Callback(FxRequest request, BoRequestCallback callback) { }
         }
