@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Client.Core;
@@ -32,10 +30,7 @@ namespace TradePlugin.Tests
         {
             // Each test leaves a ProxyClient polling on the pool (it has no stop); 2 pool threads starve under that.
             ThreadPool.SetMinThreads(16, 16);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            _url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
-            listener.Stop();
+            _url = Loopback.FreeUrl();
             _terminal = new TerminalServer(_url, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "terminal.json"));
             _terminal.Start();
             _proxyClient = new ProxyClient(new ProxyServiceFactory().CreateService(_url));

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Client.GUI.Base.Data;
 using Client.GUI.Base.Extensions;
@@ -26,10 +24,7 @@ namespace TradePlugin.Tests
         {
             File.WriteAllText(_dataFile, "{ \"account\": { \"server\": \"Demo\", \"balance\": 10000 }, \"symbols\": " +
                 "[ { \"name\": \"EURUSD\", \"digits\": 5, \"price\": 1.1, \"marginRequired\": 1000, \"deltaPerLot\": 100000, \"step\": 0.0001 } ] }");
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var url = $"http://127.0.0.1:{((IPEndPoint) listener.LocalEndpoint).Port}/";
-            listener.Stop();
+            var url = Loopback.FreeUrl();
             _server = new TerminalServer(url, _dataFile);
             _server.Start();
             _proxy = new ProxyClient(new ProxyServiceFactory().CreateService(url));

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Shared.Public;
 using Terminal;
@@ -20,10 +18,7 @@ namespace TradePlugin.Tests
 
         public ProxyTests()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            _url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
-            listener.Stop();
+            _url = Loopback.FreeUrl();
         }
 
         private ProxyClient Start(string account = "", decimal step = 0)
