@@ -5,6 +5,9 @@ namespace MahApps.Metro.Controls
 {
     public class MetroWindow : Window
     {
+        // Dialogs open over this window; only touched on its Dispatcher.
+        internal int OpenDialogs { get; set; }
+
         public MetroWindow()
         {
             // The accent set by ThemeManager.ChangeAppStyle shows as the window border.

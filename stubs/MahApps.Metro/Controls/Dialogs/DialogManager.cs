@@ -8,8 +8,8 @@ using System.Windows.Threading;
 
 namespace MahApps.Metro.Controls.Dialogs
 {
-    // Dialogs are shown as plain windows owned by the MetroWindow. All work runs on the window's Dispatcher,
-    // so the methods may be called from any thread.
+    // Dialogs are shown as plain windows owned by the MetroWindow, which is disabled while they are open.
+    // All work runs on the window's Dispatcher, so the methods may be called from any thread.
     public static class DialogManager
     {
         // Only touched on the UI thread.
@@ -133,6 +133,10 @@ namespace MahApps.Metro.Controls.Dialogs
                 ShowInTaskbar = false,
                 WindowStartupLocation = WindowStartupLocation.CenterScreen
             };
+            // Like the overlays they stand for, the window's dialogs take its input while any of them is open.
+            owner.OpenDialogs++;
+            owner.IsEnabled = false;
+            host.Closed += (sender, e) => owner.IsEnabled = --owner.OpenDialogs == 0;
             // Owner can only be set to a window that has been shown.
             if (PresentationSource.FromVisual(owner) != null)
             {

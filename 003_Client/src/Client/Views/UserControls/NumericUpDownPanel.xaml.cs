@@ -11,15 +11,15 @@ namespace TradePlugin.Client.Views.UserControls
 
 		public static readonly DependencyProperty ValueProperty =
 			DependencyProperty.Register("Value", typeof(double), typeof(NumericUpDownPanel),
-				new FrameworkPropertyMetadata(0d, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, null, CoerceValue));
+				new FrameworkPropertyMetadata(0d, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, Clamp));
 
 		public static readonly DependencyProperty MinimumProperty =
 			DependencyProperty.Register("Minimum", typeof(double), typeof(NumericUpDownPanel),
-				new PropertyMetadata(double.MinValue, LimitChanged));
+				new PropertyMetadata(double.MinValue, Clamp));
 
 		public static readonly DependencyProperty MaximumProperty =
 			DependencyProperty.Register("Maximum", typeof(double), typeof(NumericUpDownPanel),
-				new PropertyMetadata(double.MaxValue, LimitChanged));
+				new PropertyMetadata(double.MaxValue, Clamp));
 
 		public static readonly DependencyProperty IntervalProperty =
 			DependencyProperty.Register("Interval", typeof(double), typeof(NumericUpDownPanel),
@@ -60,15 +60,14 @@ namespace TradePlugin.Client.Views.UserControls
 			InitializeComponent();
 		}
 
-		private static object CoerceValue(DependencyObject d, object value)
+		// A coerced value is not written back through a binding, so the clamped value is set as the current value
+		// once the change is done: the box and the binding's source then hold the same value.
+		private static void Clamp(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			var panel = (NumericUpDownPanel) d;
-			return Math.Max(panel.Minimum, Math.Min(panel.Maximum, (double) value));
-		}
-
-		private static void LimitChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-		{
-			d.CoerceValue(ValueProperty);
+			Action clamp = () => panel.SetCurrentValue(ValueProperty,
+				Math.Max(panel.Minimum, Math.Min(panel.Maximum, panel.Value)));
+			panel.Dispatcher.BeginInvoke(clamp);
 		}
 
 		private void UpClick(object sender, RoutedEventArgs e)

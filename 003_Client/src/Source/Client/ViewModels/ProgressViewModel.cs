@@ -222,13 +222,11 @@ namespace TradePlugin.Client.ViewModels
         {
             if (_settingsModel.Settings.OneClickEnabled)
                 return;
-            Action progressDialog = () =>
+            // Returns once the dialog is shown, so that the answer to the request finds its controller.
+            var controller = Application.Current.Dispatcher.Invoke(() =>
                 DialogManager.ShowProgressAsync(MainWindow, Translations.InProgress, requestLocalizedString, true,
-                    ProgressDialogSettings)
-                    .ContinueWith(
-                        t => _dialogController = new Tuple<Guid, ProgressDialogController>(requestGuid, t.Result))
-                ;
-            MainWindow.Dispatcher.BeginInvoke(progressDialog);
+                    ProgressDialogSettings)).Result;
+            _dialogController = new Tuple<Guid, ProgressDialogController>(requestGuid, controller);
         }
 
         private void CheckCancelled()

@@ -40,6 +40,7 @@ namespace TradePlugin.Client.Views
 
 			Icon = _viewModel.Icon.ToImageSource();
 			Title = _viewModel.Title;
+			Topmost = _viewModel.IsTopmost;
 			_viewModel.PropertyChanged += (sender, args) =>
 			{
 				Action action = () =>
