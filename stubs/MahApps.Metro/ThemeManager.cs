@@ -13,25 +13,16 @@ namespace MahApps.Metro
             var brush = new SolidColorBrush(color);
             brush.Freeze();
             Name = name;
-            Color = color;
             Brush = brush;
         }
 
         public string Name { get; }
-
-        public Color Color { get; }
 
         public Brush Brush { get; }
     }
 
     public class AppTheme
     {
-        internal AppTheme(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; }
     }
 
     public static class ThemeManager
@@ -45,7 +36,7 @@ namespace MahApps.Metro
             new Accent("Red", Colors.Crimson)
         };
 
-        private static volatile Tuple<AppTheme, Accent> _current = Tuple.Create(new AppTheme("Light"), _accents[0]);
+        private static volatile Tuple<AppTheme, Accent> _current = Tuple.Create(new AppTheme(), _accents[0]);
 
         public static Tuple<AppTheme, Accent> DetectAppStyle()
         {

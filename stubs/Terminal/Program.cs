@@ -17,8 +17,11 @@ namespace Terminal
             var dataFile = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "terminal.json");
             var server = new TerminalServer(args[0], dataFile);
             server.Start();
-            Console.WriteLine($"MetaTrader 4 terminal stand-in on {args[0]} ({dataFile}); Enter stops it");
-            Console.ReadLine();
+            Console.WriteLine($"MetaTrader 4 terminal stand-in on {args[0]} ({dataFile}); "
+                + "type chart SYMBOL, foreground on or foreground off; an empty line stops it");
+            while (server.Input(Console.ReadLine()))
+            {
+            }
             server.Stop();
             return 0;
         }

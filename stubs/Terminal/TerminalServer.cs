@@ -25,6 +25,8 @@ namespace Terminal
         private readonly Dictionary<string, object> _sections;
         private readonly TerminalData _data;
         private decimal _balance;
+        private string _chartSymbol;
+        private bool _isForeground = true;
         private Timer _timer;
         private Thread _thread;
 
@@ -34,6 +36,7 @@ namespace Terminal
             _sections = (Dictionary<string, object>)_serializer.DeserializeObject(json);
             _data = _serializer.Deserialize<TerminalData>(json);
             _balance = _data.Account.Balance;
+            _chartSymbol = _data.ChartSymbol ?? _data.Symbols[0].Name;
             Tick();
             _listener.Prefixes.Add(prefix.TrimEnd('/') + "/");
         }
@@ -49,8 +52,36 @@ namespace Terminal
         public void Stop()
         {
             _timer.Dispose();
+            _listener.Stop();
             _listener.Close();
             _thread.Join();
+        }
+
+        // A line typed on the terminal's input, where the MT4 user would change the chart or the window in front:
+        // "chart SYMBOL" or "foreground on|off". False for an empty line or the end of input, which stop the stand-in.
+        public bool Input(string line)
+        {
+            var words = line?.Split((char[])null, StringSplitOptions.RemoveEmptyEntries) ?? new string[0];
+            if (words.Length == 0)
+            {
+                return false;
+            }
+            lock (_lock)
+            {
+                switch (words.Length == 2 ? words[0] : null)
+                {
+                    case "chart":
+                        _chartSymbol = words[1];
+                        break;
+                    case "foreground" when words[1] == "on" || words[1] == "off":
+                        _isForeground = words[1] == "on";
+                        break;
+                    default:
+                        Console.Error.WriteLine($"Not understood: {line} (chart SYMBOL, foreground on, foreground off)");
+                        break;
+                }
+            }
+            return true;
         }
 
         private void Listen()
@@ -106,8 +137,8 @@ namespace Terminal
                             Balance = (double)_balance,
                             FreeMargin = (double)(_balance - _positions.Where(p => p.Expiration == null).Sum(p => p.Margin)),
                             ServerTime = DateTime.UtcNow,
-                            ChartSymbol = _data.ChartSymbol ?? _data.Symbols[0].Name,
-                            IsForeground = true,
+                            ChartSymbol = _chartSymbol,
+                            IsForeground = _isForeground,
                             Quotes = _data.Symbols.Select(s => s.ToQuote()).ToArray(),
                             Orders = _positions.Select(p => p.Order).ToArray(),
                         };

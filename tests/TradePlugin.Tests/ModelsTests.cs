@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Client.GUI.Base.Data;
 using Client.GUI.Base.Extensions;
 using Client.GUI.Base.Models;
@@ -36,11 +35,6 @@ namespace TradePlugin.Tests
             File.Delete(_dataFile);
         }
 
-        private static void WaitFor(Func<bool> condition)
-        {
-            Assert.True(SpinWait.SpinUntil(condition, TimeSpan.FromSeconds(15)));
-        }
-
         private static BoRequest Request(TradeAction action, decimal amount, string symbol = "EURUSD")
         {
             return BoRequest.Create(action, amount, symbol, 1, 80, 100, true);
@@ -57,13 +51,13 @@ namespace TradePlugin.Tests
             var request = BoRequest.Create(TradeAction.Up, 100, "EURUSD", 1, 80, 100, false);
 
             newOrder.SendRequest(FxRequest.Create(TradeAction.Ask, 1, "EURUSD", 1.1m, 0, 0));
-            WaitFor(() => fx != null);
+            Wait.For(() => fx != null);
             newOrder.SendRequest(request);
-            WaitFor(() => bo != null);
+            Wait.For(() => bo != null);
 
             Assert.Equal(request.Guid, bo.Guid);
             Assert.False(fx.IsError || bo.IsError);
-            WaitFor(() => orders.Trades.Any(t => t.Id == bo.Ticket && t.CloseTime.HasValue));
+            Wait.For(() => orders.Trades.Any(t => t.Id == bo.Ticket && t.CloseTime.HasValue));
             var trade = orders.Trades.Single();
             Assert.Equal(TradeAction.Up, trade.Action);
             Assert.Equal(80m, trade.Payout);
@@ -83,11 +77,11 @@ namespace TradePlugin.Tests
             newOrder.BoCallback += (r, c) => callback = c;
             var request = BoRequest.Create(TradeAction.Up, 100, "EURUSD", 1, 80, 0, false);
             request.Created = DateTime.Now.AddSeconds(-2);
-            WaitFor(() => new QuotesModel(_proxy).GetCurrentPrice("EURUSD") > 1.1m);
+            Wait.For(() => new QuotesModel(_proxy).GetCurrentPrice("EURUSD") > 1.1m);
 
             newOrder.SendRequest(request);
 
-            WaitFor(() => callback != null);
+            Wait.For(() => callback != null);
             Assert.Equal(RetCodes.PriceChanged, callback.Error);
         }
 
@@ -98,7 +92,7 @@ namespace TradePlugin.Tests
             var price = quotes.GetCurrentPrice("EURUSD");
 
             Assert.True(price >= 1.1m);
-            WaitFor(() => quotes.GetCurrentPrice("EURUSD") > price);
+            Wait.For(() => quotes.GetCurrentPrice("EURUSD") > price);
         }
 
         [Fact]
@@ -110,8 +104,8 @@ namespace TradePlugin.Tests
             auto.Start(Request(TradeAction.Up, 100), new AutoRequestParams { NumberOfTrades = 2, Type = AutoSelectionEnum.Opposite });
 
             Assert.True(auto.IsRunning);
-            WaitFor(() => !auto.IsRunning);
-            WaitFor(() => orders.Trades.Length == 2 && orders.Trades.All(t => t.CloseTime.HasValue));
+            Wait.For(() => !auto.IsRunning);
+            Wait.For(() => orders.Trades.Length == 2 && orders.Trades.All(t => t.CloseTime.HasValue));
             Assert.Equal(new[] { TradeAction.Up, TradeAction.Down }, orders.Trades.Select(t => t.Action).ToArray());
             Assert.True(orders.Trades[1].IsAutomatic);
         }
@@ -123,7 +117,7 @@ namespace TradePlugin.Tests
 
             auto.Start(Request(TradeAction.Down, 1000), 8000, 0);
 
-            WaitFor(() => !auto.IsRunning);
+            Wait.For(() => !auto.IsRunning);
             Assert.Equal(2, _proxy.Orders.Length);
             Assert.Equal(8000, _proxy.Balance);
         }
@@ -139,7 +133,7 @@ namespace TradePlugin.Tests
 
             auto.Start(Request(TradeAction.Down, 6000), 0, 0);
 
-            WaitFor(() => message != null);
+            Wait.For(() => message != null);
             Assert.False(started.IsError);
             Assert.False(auto.IsRunning);
             Assert.Contains(RetCodes.NotEnoughMoney.ToStringLocalized(), message.Message);

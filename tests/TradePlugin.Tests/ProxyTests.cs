@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Shared.Public;
 using Terminal;
 using TradePlugin.Proxy.Communication;
@@ -30,16 +29,6 @@ namespace TradePlugin.Tests
             return new ProxyClient(new ProxyServiceFactory().CreateService(_url.TrimEnd('/')));
         }
 
-        private static void WaitFor(Func<bool> condition)
-        {
-            var end = DateTime.Now.AddSeconds(10);
-            while (!condition() && DateTime.Now < end)
-            {
-                Thread.Sleep(50);
-            }
-            Assert.True(condition());
-        }
-
         private static BoRequest Request(decimal amount = 100, int interval = 60, int slippage = 1000) =>
             BoRequest.Create(TradeAction.Up, amount, "EURUSD", interval, 80, slippage, true);
 
@@ -66,7 +55,7 @@ namespace TradePlugin.Tests
 
             Assert.False(callback.IsError);
             Assert.Equal(request.Guid, callback.Guid);
-            WaitFor(() => client.Orders.Any(o => o.Ticket == callback.Ticket) && balance == 900);
+            Wait.For(() => client.Orders.Any(o => o.Ticket == callback.Ticket) && balance == 900);
             var comment = TradeComment.Parse(client.Orders.Single().Comment);
             Assert.Equal(TradeAction.Up, comment.Action);
             Assert.Equal(80, comment.Payout);
@@ -81,7 +70,7 @@ namespace TradePlugin.Tests
         {
             var client = Start(account, (decimal)step);
             var request = Request(amount, slippage: slippage);
-            WaitFor(() => step == 0 || client.Quotes[0].Bid != 1.1m);
+            Wait.For(() => step == 0 || client.Quotes[0].Bid != 1.1m);
 
             Assert.Equal(error, client.SendRequest(request).Error);
         }

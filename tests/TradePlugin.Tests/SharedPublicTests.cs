@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading;
 using Shared.Public;
 using Xunit;
 
@@ -26,6 +28,24 @@ namespace TradePlugin.Tests
             Assert.Equal(expiration, read.Expiration);
             Assert.Equal(isAutomatic, read.IsAutomatic);
             Assert.Equal(createdBy, read.CreatedBy);
+        }
+
+        [Fact]
+        public void TradeCommentIsReadBackWhereTheTimeSeparatorIsNotAColon()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("fi-FI");
+            try
+            {
+                var expiration = new DateTime(2026, 12, 11, 8, 30, 15);
+                string text = new TradeComment { Action = TradeAction.Up, Payout = 80, Expiration = expiration };
+
+                Assert.Equal(expiration, TradeComment.Parse(text).Expiration);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -21,7 +21,6 @@ namespace TradePlugin.Proxy.Communication
         Order[] Orders { get; }
         event Action<Order[]> OrdersUpdated;
 
-        string ChartSymbol { get; }
         event Action<string> ChartSymbolChanged;
 
         bool IsForeground { get; }

@@ -44,7 +44,6 @@ namespace TradePlugin.Proxy.Communication
         public Order[] Orders => _orders;
         public event Action<Order[]> OrdersUpdated;
 
-        public string ChartSymbol => _chartSymbol;
         public event Action<string> ChartSymbolChanged;
 
         public bool IsForeground => _isForeground;

@@ -16,8 +16,6 @@ namespace TradePlugin.Proxy.Communication
             _url = url.EndsWith("/") ? url : url + "/";
         }
 
-        public string Url => _url;
-
         public ClientInfo GetClientInfo()
         {
             return Call<ClientInfo>("clientinfo", null);

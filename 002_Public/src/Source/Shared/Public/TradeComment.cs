@@ -24,7 +24,7 @@ namespace Shared.Public
             return string.Format("{0} {1:0}% {2} {3}{4}",
                 Action,
                 Payout,
-                Expiration.ToString(DateTimeFormat),
+                Expiration.ToString(DateTimeFormat, CultureInfo.InvariantCulture),
                 IsAutomatic ? TradeCommentFlags.Automatic.ToString() : null,
                 GetCreatorPostfix()
             ).Trim();

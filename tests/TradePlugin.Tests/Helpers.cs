@@ -1,5 +1,8 @@
+using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
+using Xunit;
 
 namespace TradePlugin.Tests
 {
@@ -13,6 +16,15 @@ namespace TradePlugin.Tests
             var url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
             listener.Stop();
             return url;
+        }
+    }
+
+    internal static class Wait
+    {
+        // The terminal stand-in and the pollers answer on their own threads.
+        public static void For(Func<bool> condition)
+        {
+            Assert.True(SpinWait.SpinUntil(condition, TimeSpan.FromSeconds(15)));
         }
     }
 }
