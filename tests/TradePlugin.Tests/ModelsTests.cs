@@ -5,7 +5,6 @@ using Client.GUI.Base.Data;
 using Client.GUI.Base.Extensions;
 using Client.GUI.Base.Models;
 using Shared.Public;
-using Terminal;
 using TradePlugin.Proxy.Communication;
 using TradePlugin.Proxy.Data;
 using Xunit;
@@ -13,26 +12,16 @@ using Xunit;
 namespace TradePlugin.Tests
 {
     // The models against the terminal stand-in, whose EURUSD rises 10 points a tick: Up wins, Down loses.
-    public class ModelsTests : IDisposable
+    public class ModelsTests : TerminalTests
     {
-        private readonly string _dataFile = Path.GetTempFileName();
-        private readonly TerminalServer _server;
         private readonly ProxyClient _proxy;
 
         public ModelsTests()
         {
-            File.WriteAllText(_dataFile, "{ \"account\": { \"server\": \"Demo\", \"balance\": 10000 }, \"symbols\": " +
-                "[ { \"name\": \"EURUSD\", \"digits\": 5, \"price\": 1.1, \"marginRequired\": 1000, \"deltaPerLot\": 100000, \"step\": 0.0001 } ] }");
             var url = Loopback.FreeUrl();
-            _server = new TerminalServer(url, _dataFile);
-            _server.Start();
+            StartTerminal(url, "{ \"account\": { \"server\": \"Demo\", \"balance\": 10000 }, \"symbols\": " +
+                "[ { \"name\": \"EURUSD\", \"digits\": 5, \"price\": 1.1, \"marginRequired\": 1000, \"deltaPerLot\": 100000, \"step\": 0.0001 } ] }");
             _proxy = new ProxyClient(new ProxyServiceFactory().CreateService(url));
-        }
-
-        public void Dispose()
-        {
-            _server.Stop();
-            File.Delete(_dataFile);
         }
 
         private static BoRequest Request(TradeAction action, decimal amount, string symbol = "EURUSD")

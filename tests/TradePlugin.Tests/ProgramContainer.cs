@@ -3,7 +3,6 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Client.Core.Communication;
-using Terminal;
 using TradePlugin.Client.Extensions;
 using TradePlugin.Client.ViewModels;
 using TradePlugin.Proxy.Data;
@@ -15,12 +14,10 @@ namespace TradePlugin.Tests
     // (CoreTest=http://127.0.0.1:28547/, so the classes using it share the "CoreTest" collection) with an account on
     // a CoreTest- server, so that the REST clients load from it. Only IProgressViewModel is replaced: Mono cannot
     // load the WPF one.
-    public abstract class ProgramContainer : IDisposable
+    public abstract class ProgramContainer : TerminalTests
     {
         private static readonly string Url = new OverrideUrlsSource().GetBaseUrl("CoreTest-Server1") + "/";
-        private readonly string _dataFile = Path.GetTempFileName();
         internal readonly Progress Progress = new Progress();
-        protected TerminalServer Terminal;
 
         protected ProgramContainer()
         {
@@ -28,18 +25,11 @@ namespace TradePlugin.Tests
             ThreadPool.SetMinThreads(16, 16);
         }
 
-        public void Dispose()
-        {
-            Terminal?.Stop();
-            File.Delete(_dataFile);
-        }
-
         protected IUnityContainer CreateContainer(string server = "CoreTest-Server1", string version = "1.1.0.0")
         {
             var shipped = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "terminal.json"));
-            File.WriteAllText(_dataFile, shipped.Replace("Demo-Server1", server)
+            StartTerminal(Url, shipped.Replace("Demo-Server1", server)
                 .Replace("\"Version\": \"1.1.0.0\"", $"\"Version\": \"{version}\""));
-            StartTerminal();
             var container = UnityExtensions.CreateContainer(Url);
             container.RegisterInstance<IProgressViewModel>(Progress);
             return container;
@@ -47,10 +37,8 @@ namespace TradePlugin.Tests
 
         protected void StartTerminal()
         {
-            Terminal = new TerminalServer(Url, _dataFile);
-            Terminal.Start();
+            StartTerminal(Url);
         }
-
     }
 
     // Confirms every request at once, as ProgressViewModel does with one-click trading on, and keeps the last answer.

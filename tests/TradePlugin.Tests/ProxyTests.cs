@@ -1,19 +1,15 @@
 using System;
-using System.IO;
 using System.Linq;
 using Shared.Public;
-using Terminal;
 using TradePlugin.Proxy.Communication;
 using TradePlugin.Proxy.Data;
 using Xunit;
 
 namespace TradePlugin.Tests
 {
-    public class ProxyTests : IDisposable
+    public class ProxyTests : TerminalTests
     {
-        private readonly string _dataFile = Path.GetTempFileName();
         private readonly string _url;
-        private TerminalServer _terminal;
 
         public ProxyTests()
         {
@@ -22,10 +18,8 @@ namespace TradePlugin.Tests
 
         private ProxyClient Start(string account = "", decimal step = 0)
         {
-            File.WriteAllText(_dataFile, "{\"account\": {\"login\": 7, \"server\": \"Demo-Server1\", \"balance\": 1000" + account +
+            StartTerminal(_url, "{\"account\": {\"login\": 7, \"server\": \"Demo-Server1\", \"balance\": 1000" + account +
                 "}, \"symbols\": [{\"name\": \"EURUSD\", \"digits\": 5, \"price\": 1.1, \"marginRequired\": 1000, \"step\": " + step + "}]}");
-            _terminal = new TerminalServer(_url, _dataFile);
-            _terminal.Start();
             return new ProxyClient(new ProxyServiceFactory().CreateService(_url.TrimEnd('/')));
         }
 
@@ -79,16 +73,10 @@ namespace TradePlugin.Tests
         public void StoppedTerminalAnswersConnectionError()
         {
             var client = Start();
-            _terminal.Stop();
-            _terminal = null;
+            Terminal.Stop();
+            Terminal = null;
 
             Assert.Equal(RetCodes.ConnectionError, client.SendRequest(Request()).Error);
-        }
-
-        public void Dispose()
-        {
-            _terminal?.Stop();
-            File.Delete(_dataFile);
         }
     }
 }
