@@ -40,7 +40,7 @@ namespace TradePlugin.Tests
             Assert.Equal("EURUSD", bo.GetBoSymbols(true).Single().Name);
             Assert.Equal(85, bo.GetBoSymbols(false).First().Intervals[1].PayoutInfo.WinPayout);
             Assert.Equal("Pound / US Dollar", translations.SymbolsDictionary["GBPUSD"]);
-            Assert.Equal("EURUSD", fx.GetFxSymbols().Single().Symbol);
+            Assert.Equal(new[] { "EURUSD", "GBPUSD" }, fx.GetFxSymbols().Select(s => s.Symbol));
             container.Resolve<IEventAggregator>().GetEvent<ConnectionStartEvent>().Publish(null);
             Wait.For(() => updates == 2);
         }

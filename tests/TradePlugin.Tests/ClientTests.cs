@@ -63,16 +63,25 @@ namespace TradePlugin.Tests
         {
             var midline = CreateContainer().Resolve<MidlineTradingViewModel>();
             Wait.For(() => midline.Symbols.Any());
-
-            midline.SelectedSymbol = midline.Symbols.Single();
-            Wait.For(() => midline.AmountMax > 0);
+            // Entered before any quote, when the margin is still 0.
             midline.SelectedAmount = 2500;
+
+            midline.SelectedSymbol = midline.Symbols.First();
+            Wait.For(() => midline.AmountMax > 0);
+            Assert.Equal((10m, 10000m), (midline.AmountMin, midline.AmountMax));
+            // Pressed on another symbol before its quote: nothing goes out at the first symbol's price.
+            midline.SelectedSymbol = midline.Symbols.Last();
+            midline.BidCommand.Execute(null);
+            Wait.For(() => !midline.IsProcessing);
+            Assert.Null(Progress.Request);
+
+            Wait.For(() => midline.CurrentQuote.Symbol == "GBPUSD");
             midline.BidCommand.Execute(null);
 
-            Assert.Equal((10m, 10000m), (midline.AmountMin, midline.AmountMax));
             Wait.For(() => Progress.Answer != null);
             var sent = (FxRequest)Progress.Request;
-            Assert.Equal((TradeAction.Bid, 2.5m, false), (sent.Action, sent.Amount, Progress.Answer.IsError));
+            Assert.Equal((TradeAction.Bid, 2.5m, "GBPUSD", false), (sent.Action, sent.Amount, sent.Symbol, Progress.Answer.IsError));
+            Assert.InRange(sent.Price, 1.2m, 1.3m);
         }
 
         [Theory]

@@ -37,6 +37,7 @@ namespace TradePlugin.Client.ViewModels
             get { return _selectedSymbol; }
             set
             {
+                if (CurrentQuote.Symbol != value?.Symbol) CurrentQuote = new BoQuote {Ask = decimal.Zero, Bid = decimal.Zero};
                 SetProperty(ref _selectedSymbol, value);
                 ResetAmountLimits();
             }
@@ -366,7 +367,7 @@ namespace TradePlugin.Client.ViewModels
 
         private decimal CalculateCurrentLots(decimal margin)
         {
-            return RoundDown(SelectedAmount/margin, 2);
+            return margin == decimal.Zero ? decimal.Zero : RoundDown(SelectedAmount/margin, 2);
         }
 
         private void ResetAmountLimits()
