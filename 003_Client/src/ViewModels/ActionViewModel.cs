@@ -16,7 +16,7 @@ namespace TradePlugin.Client.ViewModels
 {
     internal sealed class ActionViewModel : BindableBaseExt, IActionViewModel
     {
-        #region Oуля
+        #region Properties
 
         private LocalizedSymbolInfo _selectedSymbol;
         public LocalizedSymbolInfo SelectedSymbol

@@ -293,7 +293,7 @@ namespace TradePlugin.Client.ViewModels
                 var price = GetCurrentQuotePrice(action);
                 Logger.Debug($"CurrentPrice {price}");
 
-                request = FxRequest.Create(ToBinaryAction(action), currentLots, SelectedSymbol.Symbol, price,
+                request = FxRequest.Create(ToTradeAction(action), currentLots, SelectedSymbol.Symbol, price,
                     stopLoss, takeProfit);
 
                 DoRequest(request);
@@ -312,7 +312,7 @@ namespace TradePlugin.Client.ViewModels
                 : CurrentQuote.Bid;
         }
 
-        private TradeAction ToBinaryAction(ForexAction action)
+        private TradeAction ToTradeAction(ForexAction action)
         {
             switch (action)
             {

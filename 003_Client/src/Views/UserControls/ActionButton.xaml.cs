@@ -24,7 +24,7 @@ namespace TradePlugin.Client.Views.UserControls
 			set {SetValue(PrefixProperty, value);}
 		}
 
-		public static readonly System.Windows.DependencyProperty BinaryActionTypeProperty =
+		public static readonly System.Windows.DependencyProperty TradeActionTypeProperty =
 			System.Windows.DependencyProperty.Register("TradeActionType", typeof(TradeActionType), typeof(ActionButton),
 				new System.Windows.PropertyMetadata(default(TradeActionType), Target));
 
@@ -44,8 +44,8 @@ namespace TradePlugin.Client.Views.UserControls
 
 		public TradeActionType TradeActionType
 		{
-			get { return (TradeActionType) GetValue(BinaryActionTypeProperty); }
-			set { SetValue(BinaryActionTypeProperty, value); }
+			get { return (TradeActionType) GetValue(TradeActionTypeProperty); }
+			set { SetValue(TradeActionTypeProperty, value); }
 		}
 
 		public bool IsFirst

@@ -10,7 +10,7 @@ namespace TradePlugin.Client.Views.UserControls
 	/// </summary>
 	public partial class ActionButtons
 	{
-		public static readonly DependencyProperty BinaryActionTypeProperty =
+		public static readonly DependencyProperty TradeActionTypeProperty =
 			DependencyProperty.Register("TradeActionType", typeof(TradeActionType), typeof(ActionButtons),
 				new PropertyMetadata(default(TradeActionType)));
 
@@ -28,8 +28,8 @@ namespace TradePlugin.Client.Views.UserControls
 
 		public TradeActionType TradeActionType
 		{
-			get { return (TradeActionType) GetValue(BinaryActionTypeProperty); }
-			set { SetValue(BinaryActionTypeProperty, value); }
+			get { return (TradeActionType) GetValue(TradeActionTypeProperty); }
+			set { SetValue(TradeActionTypeProperty, value); }
 		}
 
 		public decimal CurrentPrice
