@@ -44,7 +44,7 @@ namespace TradePlugin.Client.Extensions
                 container.RegisterType<IClientConnection, RestClientConnection>(lifeTime());
                 container.RegisterType<IConfigurationClient<ClientTranslationConfiguration>, TranslationRestClient>(lifeTime());
                 container.RegisterType<IConfigurationClient<ClientConfiguration>, BoRestClient>(lifeTime());
-                container.RegisterType<IConfigurationClient<global::Shared.Public.UpdateInfo>, UpdateRestClient>(lifeTime());
+                container.RegisterType<IConfigurationClient<UpdateInfo>, UpdateRestClient>(lifeTime());
             }    
             else
             {

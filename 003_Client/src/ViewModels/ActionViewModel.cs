@@ -29,8 +29,8 @@ namespace TradePlugin.Client.ViewModels
             }
         }
 
-        private global::Shared.Public.TradeActionType _selectedActionType;
-        public global::Shared.Public.TradeActionType SelectedActionType
+        private TradeActionType _selectedActionType;
+        public TradeActionType SelectedActionType
         {
             get { return _selectedActionType; }
             set { SetProperty(ref _selectedActionType, value); }
@@ -228,7 +228,7 @@ namespace TradePlugin.Client.ViewModels
             {
                 if (SelectedSymbol == null)
                     throw new InvalidOperationException("SelectedSymbol == null");
-                var tradeAction = (global::Shared.Public.TradeAction) arg;
+                var tradeAction = (TradeAction) arg;
                 request = BoRequest.Create(tradeAction, (decimal) SelectedAmount, SelectedSymbol.Configuration.Name,
                     SelectedInterval.Interval, SelectedInterval.PayoutInfo.WinPayout, SelectedDeviation, IsAuto);
                 Logger.Info("Action button pressed: " + request);

@@ -45,11 +45,9 @@ namespace TradePlugin.Client.ViewModels
             {
                 lock (_lock)
                 {
-                    var value1 = _stopLoss;
-                    var value2 = value;
-                    if (Math.Abs(value1 - value2) < 0.005)
+                    if (Math.Abs(_stopLoss - value) < 0.005)
                         return;
-                    if (value1 <= 0 || value2 > Balance)
+                    if (_stopLoss <= 0 || value > Balance)
                         value = Math.Floor(Balance);
                     SetProperty(ref _stopLoss, value);
                 }
@@ -66,11 +64,9 @@ namespace TradePlugin.Client.ViewModels
             {
                 lock (_lock)
                 {
-                    var value1 = _takeProfit;
-                    var value2 = value;
-                    if (Math.Abs(value1 - value2) < 0.005)
+                    if (Math.Abs(_takeProfit - value) < 0.005)
                         return;
-                    if (value2 > 0 && value2 < Balance)
+                    if (value > 0 && value < Balance)
                         value = Math.Ceiling(Balance);
 
                     SetProperty(ref _takeProfit, value);

@@ -42,11 +42,7 @@ namespace TradePlugin.Client.ViewModels
 
         public string Title
         {
-            get
-            {
-                var serverName = Properties.ServerNames.ResourceManager.GetString(_serverName) ?? _serverName;
-                return string.Format("{0}", serverName);
-            }
+            get { return Properties.ServerNames.ResourceManager.GetString(_serverName) ?? _serverName; }
         }
 
         public System.Drawing.Icon Icon

@@ -168,15 +168,14 @@ namespace TradePlugin.Client.ViewModels
                 var requoteDialog = _container.Resolve<RequoteDialog>();
                 var requoteDialogViewModel = (RequoteDialogViewModel)requoteDialog.DataContext;
                 requoteDialogViewModel.Message =
-                    string.Format(
-                        $"{request.Action}," +
-                        $"Amount: {request.Amount}," +
-                        $"Symbol: {request.Symbol}," +
-                        $"Price: {request.Price}");
-                requoteDialogViewModel.TradeAction = new Action(() => _container.Resolve<IEventAggregator>()
+                    $"{request.Action}," +
+                    $"Amount: {request.Amount}," +
+                    $"Symbol: {request.Symbol}," +
+                    $"Price: {request.Price}";
+                requoteDialogViewModel.TradeAction = () => _container.Resolve<IEventAggregator>()
                     .GetEvent<CompositePresentationEvent<FxRequest>>()
                     .Publish(FxRequest.Create(request.Action, request.Amount,
-                        request.Symbol, request.Price, request.StopLoss, request.TakeProfit)));
+                        request.Symbol, request.Price, request.StopLoss, request.TakeProfit));
                 _dialogCoordinator.ShowMetroDialogAsync(_container.Resolve<MainWindowViewModel>(), requoteDialog);
             }));
         }
@@ -196,10 +195,10 @@ namespace TradePlugin.Client.ViewModels
                         TimeSpan.FromSeconds(request.Interval).ToStringExt(),
                         request.Slippage,
                         request.Payout);
-                requoteDialogViewModel.TradeAction = new Action(() => _container.Resolve<IEventAggregator>()
+                requoteDialogViewModel.TradeAction = () => _container.Resolve<IEventAggregator>()
                     .GetEvent<CompositePresentationEvent<BoRequest>>()
                     .Publish(BoRequest.Create(request.Action, request.Amount, request.Symbol,
-                        request.Interval, request.Payout, request.Slippage, request.IsAutomatic)));
+                        request.Interval, request.Payout, request.Slippage, request.IsAutomatic));
                 _dialogCoordinator.ShowMetroDialogAsync(_container.Resolve<MainWindowViewModel>(), requoteDialog);
             }));
         }

@@ -20,9 +20,9 @@ namespace TradePlugin.Client.ViewModels
             private set => SetProperty(ref _closePrice, value);
         }
 
-        public global::Shared.Public.Trade Trade { get; private set; }
+        public Trade Trade { get; private set; }
 
-        public TradeViewModel(global::Shared.Public.Trade trade, TimeSpan timeOffset)
+        public TradeViewModel(Trade trade, TimeSpan timeOffset)
         {
             _timeOffset = timeOffset;
             Trade = trade;

@@ -46,7 +46,7 @@ namespace TradePlugin.Client.Views.UserControls
 
 		public object SelectedItem
 		{
-			get { return (object) GetValue(SelectedItemProperty); }
+			get { return GetValue(SelectedItemProperty); }
 			set { SetValue(SelectedItemProperty, value); }
 		}
 
