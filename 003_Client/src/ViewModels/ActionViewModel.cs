@@ -210,8 +210,8 @@ namespace TradePlugin.Client.ViewModels
             foreach (var symbol in Symbols)
             {
                 string translated;
-                var hostSym = _symbolsTranslation.TryGetValue(symbol.Configuration.Name, out translated);
-                symbol.LocalizedName = hostSym ? translated : symbol.Configuration.Name;
+                var hasTranslation = _symbolsTranslation.TryGetValue(symbol.Configuration.Name, out translated);
+                symbol.LocalizedName = hasTranslation ? translated : symbol.Configuration.Name;
                 list.Add(symbol);
             }
             Symbols = list;

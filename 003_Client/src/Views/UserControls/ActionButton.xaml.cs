@@ -26,7 +26,7 @@ namespace TradePlugin.Client.Views.UserControls
 
 		public static readonly System.Windows.DependencyProperty TradeActionTypeProperty =
 			System.Windows.DependencyProperty.Register("TradeActionType", typeof(TradeActionType), typeof(ActionButton),
-				new System.Windows.PropertyMetadata(default(TradeActionType), Target));
+				new System.Windows.PropertyMetadata(default(TradeActionType), OnTradeActionTypeChanged));
 
 		public static readonly System.Windows.DependencyProperty IsFirstProperty =
 			System.Windows.DependencyProperty.Register("IsFirst", typeof(bool), typeof(ActionButton),
@@ -36,8 +36,8 @@ namespace TradePlugin.Client.Views.UserControls
 			System.Windows.DependencyProperty.Register("Command", typeof(System.Windows.Input.ICommand), typeof(ActionButton),
 				new System.Windows.PropertyMetadata(default(System.Windows.Input.ICommand)));
 
-		private static void Target(System.Windows.DependencyObject dependencyObject,
-		                           System.Windows.DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
+		private static void OnTradeActionTypeChanged(System.Windows.DependencyObject dependencyObject,
+		                                             System.Windows.DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
 		{
 			((ActionButton) dependencyObject).RefreshView();
 		}
